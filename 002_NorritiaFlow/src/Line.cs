@@ -12,40 +12,6 @@ namespace Norritia.Flow
 	using System.Text;
 
 	/// <summary>
-	/// The <c>LineStyle</c> enumeration determines whether a link between two nodes consists of straight lines, spline or bezier curves, or other kinds of lines.
-	/// </summary>
-	/// <remarks>
-	/// The initial value of the <c>LineStyle</c> enumeration is <c>Polyline.</c>
-	/// </remarks>
-	public enum LineStyle
-	{
-		/// <summary>
-		/// Polyline
-		/// </summary>
-		Polyline,
-		/// <summary>
-		/// Spline
-		/// </summary>
-		Spline,
-		/// <summary>
-		/// Bezier
-		/// </summary>
-		Bezier,
-		/// <summary>
-		/// Database
-		/// </summary>
-		Database,
-		/// <summary>
-		/// HorVer
-		/// </summary>
-		HorVer,
-		/// <summary>
-		/// VerHor
-		/// </summary>
-		VerHor
-	};
-
-	/// <summary>
 	/// The <c>Line</c> class is used with the <c>LinkItem</c> class.
 	/// </summary>
 	/// <remarks>

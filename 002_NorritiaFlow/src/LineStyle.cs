@@ -73,6 +73,22 @@ namespace Norritia.Flow
         /// <summary>
         /// Orthogonal line with 4 horizontal segments with the central one as a horizontal segment and the longest segments in both extremities.
         /// </summary>
-        HVHVHVH
+        HVHVHVH,
+        /// <summary>
+        /// Orthogonal line with 8 segments, the first one vertical.
+        /// </summary>
+        VHVHVHVH,
+        /// <summary>
+        /// Orthogonal line with 8 segments, the first one horizontal.
+        /// </summary>
+        HVHVHVHV,
+        /// <summary>
+        /// Orthogonal line with 9 segments, the first one vertical.
+        /// </summary>
+        VHVHVHVHV,
+        /// <summary>
+        /// Orthogonal line with 9 segments, the first one horizontal.
+        /// </summary>
+        HVHVHVHVH
     }
 }

@@ -1595,8 +1595,8 @@ namespace Norritia.Flow
 			// whole link.
 			LinkDrawFlags drawFlags = ownerDraw ?
 				(LinkDrawFlags) af.GetLinkDrawFlags(grfx, this):
-				LinkDrawFlags.DrawAll ;
-			if (drawFlags == LinkDrawFlags.Nothing)
+				LinkDrawFlags.All ;
+			if (drawFlags == LinkDrawFlags.None)
 				return ;
 
 			Pen pen = new Pen (drawColor) ;

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
+using Norritia.Flow.Properties;
 
 namespace Norritia.Flow
 {
@@ -143,7 +144,7 @@ namespace Norritia.Flow
 			// here survives.
 			if (left < 0 || top < 0 || width < 0 || height < 0)
 			{
-				throw new AddFlowException(Properties.Resources.OutOfAreaError);
+				throw new AddFlowException(Resources.OutOfAreaError);
 			}
 			rc = new RectangleF(left, top, width, height);
 			Init();
@@ -167,7 +168,7 @@ namespace Norritia.Flow
 		{
 			if (left < 0 || top < 0 || width < 0 || height < 0)
 			{
-				throw new AddFlowException(Properties.Resources.OutOfAreaError);
+				throw new AddFlowException(Resources.OutOfAreaError);
 			}
 			rc = new RectangleF(left, top, width, height);
 			Init();
@@ -188,7 +189,7 @@ namespace Norritia.Flow
 		{
 			if (rectangle.Left < 0 || rectangle.Top < 0 || rectangle.Width < 0 || rectangle.Height < 0)
 			{
-				throw new AddFlowException(Properties.Resources.OutOfAreaError);
+				throw new AddFlowException(Resources.OutOfAreaError);
 			}
 			rc = new RectangleF(rectangle.Location, rectangle.Size);
 			Init();
@@ -225,7 +226,7 @@ namespace Norritia.Flow
 		{
 			if (left < 0 || top < 0 || width < 0 || height < 0)
 			{
-				throw new AddFlowException(Properties.Resources.OutOfAreaError);
+				throw new AddFlowException(Resources.OutOfAreaError);
 			}
 			rc = new RectangleF(left, top, width, height);
 			InitWithDefNode(defnode);
@@ -250,7 +251,7 @@ namespace Norritia.Flow
 		{
 			if (left < 0 || top < 0 || width < 0 || height < 0)
 			{
-				throw new AddFlowException(Properties.Resources.OutOfAreaError);
+				throw new AddFlowException(Resources.OutOfAreaError);
 			}
 			rc = new RectangleF(left, top, width, height);
 			InitWithDefNode(defnode);
@@ -271,7 +272,7 @@ namespace Norritia.Flow
 		{
 			if (rectangle.Left < 0 || rectangle.Top < 0 || rectangle.Width < 0 || rectangle.Height < 0)
 			{
-				throw new AddFlowException(Properties.Resources.OutOfAreaError);
+				throw new AddFlowException(Resources.OutOfAreaError);
 			}
 			rc = new RectangleF(rectangle.Location, rectangle.Size);
 			InitWithDefNode(defnode);
@@ -508,7 +509,7 @@ namespace Norritia.Flow
 				// just store the value when it is not.
 				if (Existing == false)
 				{
-					throw new AddFlowException(Properties.Resources.ItemMustBeInGraphError);
+					throw new AddFlowException(Resources.ItemMustBeInGraphError);
 				}
 				if (value != parent)
 				{
@@ -691,7 +692,7 @@ namespace Norritia.Flow
 					// values silently.
 					if (value.Left < 0 || value.Top < 0 || value.Width < 0 || value.Height < 0)
 					{
-						throw new AddFlowException(Properties.Resources.OutOfAreaError);
+						throw new AddFlowException(Resources.OutOfAreaError);
 					}
 					if (!Existing)
 					{
@@ -763,7 +764,7 @@ namespace Norritia.Flow
                 {
                     if (value.Width < 0 || value.Height < 0)
                     {
-                        throw new AddFlowException(Properties.Resources.OutOfAreaError);
+                        throw new AddFlowException(Resources.OutOfAreaError);
                     }
 
                     if (!Existing)
@@ -881,7 +882,7 @@ namespace Norritia.Flow
 			{
 				if (value < 0)
 				{
-					throw new AddFlowException(Properties.Resources.DrawWidthCannotBeNegative);
+					throw new AddFlowException(Resources.DrawWidthCannotBeNegative);
 				}
 
 				if (drawWidth != value)
@@ -1230,7 +1231,7 @@ namespace Norritia.Flow
 				// throws, even when it is unchanged.
 				if (value.Width < 0 || value.Width > MaxTextMargin || value.Height < 0 || value.Height > MaxTextMargin)
 				{
-					throw new AddFlowException(Properties.Resources.TextMarginLimits);
+					throw new AddFlowException(Resources.TextMarginLimits);
 				}
 				if (textMargin != value)
 				{
@@ -2412,7 +2413,8 @@ namespace Norritia.Flow
 		{
 			// The removals are grouped into one undo action only when no group is already open.
 			// Inside a caller's group, they join that group.
-			if (af.undo.CanUndoRedo && !af.undo.IsCurrentActionGroup())
+			bool groupStarted = af.undo.CanUndoRedo && !af.undo.IsCurrentActionGroup();
+			if (groupStarted)
 			{
 				af.undo.BeginActionInternal(Action.ClearNodes);
 			}
@@ -2445,7 +2447,7 @@ namespace Norritia.Flow
 				}
 			}
 
-			if (af.undo.CanUndoRedo && !af.undo.IsCurrentActionGroup())
+			if (groupStarted)
 			{
 				af.undo.EndActionInternal();
 				af.IncrementChangedFlag(1);
@@ -4152,19 +4154,7 @@ namespace Norritia.Flow
 					switch (type)
 					{
 						case Type.Out:
-							foreach (object item in node.aLinks)
-							{
-								if (((Link)item).org == node)
-									count++;
-							}
-							break;
 						case Type.In:
-							foreach (object item in node.aLinks)
-							{
-								if (((Link)item).dst == node)
-									count++;
-							}
-							break;
 						case Type.InOut:
 							for (int i = 0; i < node.aLinks.Count; i++)
 							{
@@ -4172,6 +4162,8 @@ namespace Norritia.Flow
 								// Count skips the first of two adjacent copies of a reflexive
 								// link, matching what the enumerator yields.
 								if (link.Reflexive && i < node.aLinks.Count - 1 && (Link)node.aLinks[i + 1] == link)
+									continue;
+								if ((type == Type.Out && link.org != node) || (type == Type.In && link.dst != node))
 									continue;
 								count++;
 							}

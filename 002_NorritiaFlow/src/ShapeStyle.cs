@@ -1,0 +1,55 @@
+namespace Norritia.Flow
+{
+	/// <summary>
+	/// The shapes that a node can take (see the Shape class).
+	/// </summary>
+	public enum ShapeStyle
+	{
+		AlternateProcess,
+		Card,
+		Collate,
+		Connector,
+		Custom,
+		Data,
+		Decision,
+		Delay,
+		DirectAccessStorage,
+		Display,
+		Document,
+		Ellipse,
+		Extract,
+		Hexagon,
+		InternalStorage,
+		Losange,
+		MagneticDisk,
+		ManualInput,
+		ManualOperation,
+		Merge,
+		MultiDocument,
+		Octogon,
+		OffPageConnection,
+		Or,
+		OrGate,
+		Pentagon,
+		PredefinedProcess,
+		Preparation,
+		Process,
+		ProcessIso9000,
+		PunchedTape,
+		RectEdgeBump,
+		RectEdgeEtched,
+		RectEdgeRaised,
+		RectEdgeSunken,
+		RectRect,
+		Rectangle,
+		RoundRect,
+		SequentialAccessStorage,
+		Sort,
+		StoredData,
+		SummingJunction,
+		Termination,
+		Transport,
+		Triangle,
+		TriangleRectangle
+	}
+}
