@@ -58,6 +58,8 @@ namespace Norritia.Flow
 		private Point				scrollPosition = Point.Empty;
 		private TextBox				editBox;
 		private Node				editNode;
+		private HScrollBar			hScrollBar	= new HScrollBar();
+		private VScrollBar			vScrollBar	= new VScrollBar();
 
 		/// <summary>
 		/// Creates an empty diagram control.
@@ -89,6 +91,14 @@ namespace Norritia.Flow
 			connect = new Connect(this);
 			defnode.Change += new DefNode.ChangeEventHandler(default_Change);
 			deflink.Change += new DefLink.ChangeEventHandler(default_Change);
+
+			hScrollBar.Dock = DockStyle.Bottom;
+			vScrollBar.Dock = DockStyle.Right;
+			hScrollBar.Visible = vScrollBar.Visible = false;
+			hScrollBar.Scroll += new ScrollEventHandler(scrollBar_Scroll);
+			vScrollBar.Scroll += new ScrollEventHandler(scrollBar_Scroll);
+			Controls.Add(hScrollBar);
+			Controls.Add(vScrollBar);
 		}
 
 		/// <summary>
@@ -305,6 +315,7 @@ namespace Norritia.Flow
 				if (scrollPosition != value)
 				{
 					scrollPosition = value;
+					UpdateScrollBars();
 					Invalidate();
 				}
 			}
@@ -585,6 +596,152 @@ namespace Norritia.Flow
 				undo.EndActionInternal();
 		}
 
+		// PAINTING
+
+		/// <summary>
+		/// Returns/sets the zoom of the diagram.
+		/// </summary>
+		[Category("Appearance")]
+		[Description("Returns/sets the zoom of the diagram")]
+		public Zoom Zoom
+		{
+			get { return zoom; }
+			set
+			{
+				zoom = value;
+				UpdateScrollBars();
+				Invalidate();
+			}
+		}
+
+		/// <summary>
+		/// Draws the items in z-order, then the handles of the selected items, then, unlicensed,
+		/// the watermark. Nothing is drawn between BeginUpdate and EndUpdate.
+		/// </summary>
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			if (repaint != 0)
+				return;
+			Graphics grfx = e.Graphics;
+			CoordinatesDeviceToWorld(grfx);
+			foreach (Item item in items)
+				if (!item.hidden)
+					item.Draw(grfx);
+			foreach (Item item in selItems)
+				DrawSelection(grfx, item, item == selItems[0]);
+			CoordinatesWorldToDevice(grfx);
+
+			if (!licensed)
+			{
+				StringFormat sf = new StringFormat();
+				sf.Alignment = sf.LineAlignment = StringAlignment.Center;
+				using (Font font = new Font(Font.FontFamily, 20, FontStyle.Bold))
+				using (Brush brush = new SolidBrush(Color.FromArgb(96, Color.Gray)))
+					grfx.DrawString(Resources.Unlicensed, font, brush, ClientRectangle, sf);
+			}
+		}
+
+		/// <summary>
+		/// A selected node gets its frame and the handles of the sides it may be sized by; a
+		/// selected link gets a handle on each point (and in the middle of each segment where
+		/// points may be added). The first selected item has filled handles. Its children get a
+		/// frame when HighlightChildren is set.
+		/// </summary>
+		private void DrawSelection(Graphics grfx, Item item, bool first)
+		{
+			if (item.highlightChildren)
+				foreach (Node child in item.children)
+					if (!child.hidden)
+						child.DrawChildFrame(grfx);
+
+			List<PointF> handles = new List<PointF>();
+			Node node = item as Node;
+			if (node != null)
+			{
+				node.DrawSelectionFrame(grfx);
+				PointF[] apt = node.GetHandlePoints(grfx);
+				for (int i = 0; i < Node.HandlesNode; i++)
+					if (IsHandleSizeable(node, i))
+						handles.Add(apt[i]);
+			}
+			else
+			{
+				Link link = (Link) item;
+				for (int i = 0; i < link.aptf.Length; i++)
+				{
+					handles.Add(PointWorldToDevice(grfx, link.aptf[i]));
+					if (link.line.NewPointsAllowed && i < link.aptf.Length - 1)
+						handles.Add(PointWorldToDevice(grfx, MiddlePoint(link.aptf[i], link.aptf[i + 1])));
+				}
+			}
+
+			CoordinatesWorldToDevice(grfx);
+			foreach (PointF pt in handles)
+			{
+				Rectangle rc = new Rectangle((int) pt.X - selGrabSize / 2, (int) pt.Y - selGrabSize / 2, selGrabSize, selGrabSize);
+				grfx.FillRectangle(first ? Brushes.Black : Brushes.White, rc);
+				grfx.DrawRectangle(Pens.Black, rc);
+			}
+			CoordinatesDeviceToWorld(grfx);
+		}
+
+		/// <summary>
+		/// Handles 0 to 7 run from the top left corner to the bottom right one; a corner needs
+		/// both directions sizeable, a side its own.
+		/// </summary>
+		internal static bool IsHandleSizeable(Node node, int handle)
+		{
+			switch (handle)
+			{
+				case 1:
+				case 6:
+					return node.ySizeable;
+				case 3:
+				case 4:
+					return node.xSizeable;
+				default:
+					return node.xSizeable && node.ySizeable;
+			}
+		}
+
+		protected override void OnResize(EventArgs e)
+		{
+			base.OnResize(e);
+			UpdateScrollBars();
+		}
+
+		/// <summary>
+		/// A scroll bar shows where the zoomed diagram is larger than the view, and follows the
+		/// scrolling position.
+		/// </summary>
+		private void UpdateScrollBars()
+		{
+			Size diagram = Size.Ceiling(new SizeF(graphRect.Right * zoom.X, graphRect.Bottom * zoom.Y));
+			vScrollBar.Visible = diagram.Height > ClientSize.Height;
+			hScrollBar.Visible = diagram.Width > ClientSize.Width - (vScrollBar.Visible ? vScrollBar.Width : 0);
+			SetScrollBar(hScrollBar, diagram.Width, ClientSize.Width - (vScrollBar.Visible ? vScrollBar.Width : 0), scrollPosition.X);
+			SetScrollBar(vScrollBar, diagram.Height, ClientSize.Height - (hScrollBar.Visible ? hScrollBar.Height : 0), scrollPosition.Y);
+		}
+
+		private static void SetScrollBar(ScrollBar bar, int diagram, int view, int position)
+		{
+			bar.Maximum = Math.Max(diagram, 0);
+			bar.LargeChange = Math.Max(view, 1);
+			bar.Value = Math.Max(0, Math.Min(position, bar.Maximum - bar.LargeChange + 1));
+		}
+
+		private void scrollBar_Scroll(object sender, ScrollEventArgs e)
+		{
+			// The bar's value changes after this event, so the new one is taken from it.
+			Point pt = scrollPosition;
+			if (sender == hScrollBar)
+				pt.X = e.NewValue;
+			else
+				pt.Y = e.NewValue;
+			ScrollPosition = pt;
+		}
+
 		// UPDATE
 
 		/// <summary>
@@ -622,6 +779,7 @@ namespace Norritia.Flow
 		internal void UpdateRect2(RectangleF rc)
 		{
 			graphRect = RectangleF.FromLTRB(0, 0, Math.Max(graphRect.Right, rc.Right), Math.Max(graphRect.Bottom, rc.Bottom));
+			UpdateScrollBars();
 		}
 
 		internal bool IsRectIsInInvalidRegion(RectangleF rc)
