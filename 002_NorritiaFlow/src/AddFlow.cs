@@ -7,6 +7,7 @@ namespace Norritia.Flow
 	using System.Drawing.Drawing2D;
 	using System.Windows.Forms;
 	using System.Xml;
+	using System.Xml.Serialization;
 
 	using Norritia.Flow.Properties;
 
@@ -140,6 +141,8 @@ namespace Norritia.Flow
 		public event EventHandler<WriteXMLLinkExtraDataEventArgs> WriteXMLLinkExtraData;
 		public event EventHandler<ReadXMLNodeExtraDataEventArgs> ReadXMLNodeExtraData;
 		public event EventHandler<ReadXMLLinkExtraDataEventArgs> ReadXMLLinkExtraData;
+		public event EventHandler<BeforeReadXMLNodeEventArgs> BeforeReadXMLNode;
+		public event EventHandler<BeforeReadXMLLinkEventArgs> BeforeReadXMLLink;
 
 		/// <summary>
 		/// Returns true when a handler cancelled the new link.
@@ -1061,6 +1064,139 @@ namespace Norritia.Flow
 		}
 
 		// XML
+
+		/// <summary>
+		/// Writes the whole diagram: the defaults, then every node and link in z-order. The items
+		/// are numbered first, so that a link names its ends and a label its parent by number.
+		/// </summary>
+		public void WriteXml(XmlWriter writer)
+		{
+			int index = 0;
+			foreach (Item item in items)
+				item.indexSerial = index++;
+			foreach (Item item in items)
+			{
+				Link link = item as Link;
+				if (link != null)
+				{
+					link.orgIndexSerial = link.org.indexSerial;
+					link.dstIndexSerial = link.dst.indexSerial;
+				}
+				else
+				{
+					Node node = (Node) item;
+					node.indexParent = node.parent != null && node.parent.af == this ? node.parent.indexSerial : -1;
+				}
+			}
+
+			writer.WriteStartElement("AddFlow");
+			defnode.WriteXml(writer);
+			deflink.WriteXml(writer);
+			foreach (Item item in items)
+				((IXmlSerializable) item).WriteXml(writer);
+			writer.WriteEndElement();
+		}
+
+		/// <summary>
+		/// Reads a diagram written by WriteXml in place of the current one. BeforeReadXMLNode and
+		/// BeforeReadXMLLink let a handler give the item to read into. The links find their ends
+		/// and the labels their parents by number. Loading leaves nothing to undo.
+		/// </summary>
+		public void ReadXml(XmlReader reader)
+		{
+			bool skipUndo = undo.SkipUndo;
+			undo.SkipUndo = true;
+			ClearNodes();
+
+			List<Item> read = new List<Item>();
+			reader.MoveToContent();
+			reader.ReadStartElement("AddFlow");
+			while (reader.NodeType == XmlNodeType.Element)
+			{
+				switch (reader.Name)
+				{
+					case "DefaultNode":
+						if (reader.IsEmptyElement)
+							reader.Read();
+						else
+							defnode.ReadXml(reader);
+						break;
+					case "DefaultLink":
+						if (reader.IsEmptyElement)
+							reader.Read();
+						else
+							deflink.ReadXml(reader);
+						break;
+					case "Node":
+						BeforeReadXMLNodeEventArgs en = new BeforeReadXMLNodeEventArgs(reader.GetAttribute("Custom"), defnode);
+						if (BeforeReadXMLNode != null)
+							BeforeReadXMLNode(this, en);
+						read.Add(ReadItem(reader, en.Node != null ? en.Node : new Node(en.DefNode)));
+						break;
+					case "Link":
+						BeforeReadXMLLinkEventArgs el = new BeforeReadXMLLinkEventArgs(reader.GetAttribute("Custom"), deflink);
+						if (BeforeReadXMLLink != null)
+							BeforeReadXMLLink(this, el);
+						read.Add(ReadItem(reader, el.Link != null ? el.Link : new Link(el.DefLink)));
+						break;
+					default:
+						reader.Skip();
+						break;
+				}
+			}
+			reader.ReadEndElement();
+
+			Dictionary<int, Item> byIndex = new Dictionary<int, Item>();
+			foreach (Item item in read)
+				byIndex[item.indexSerial] = item;
+			foreach (Item item in read)
+				if (item is Node)
+					AddNodeInt((Node) item);
+			foreach (Item item in read)
+			{
+				Link link = item as Link;
+				if (link == null)
+					continue;
+				AddLinkInt(link, (Node) byIndex[link.orgIndexSerial], (Node) byIndex[link.dstIndexSerial]);
+				// The file holds the inner points, and an end point only where it is adjusted;
+				// the other ends come from the nodes.
+				if (link.af == this && link.aTemp != null && link.aTemp.Count > 0)
+				{
+					link.aptf = new PointF[link.aTemp.Count + (link.adjustOrg ? 0 : 1) + (link.adjustDst ? 0 : 1)];
+					link.aTemp.CopyTo(link.aptf, link.adjustOrg ? 0 : 1);
+					link.CalcLinkTips(!link.adjustOrg, !link.adjustDst);
+					link.CalcRect();
+				}
+			}
+			// The items take back the z-order of the file.
+			int zorder = 0;
+			foreach (Item item in read)
+			{
+				Node node = item as Node;
+				if (node != null && node.indexParent != -1)
+					node.SetParentInt(byIndex[node.indexParent]);
+				if (item.af == this)
+					item.SetZOrderInt(zorder++);
+			}
+
+			undo.SkipUndo = skipUndo;
+			undo.Clear();
+			UpdateRect();
+			Invalidate();
+		}
+
+		/// <summary>
+		/// The item readers hand unknown elements to the control's events, so the item belongs to
+		/// the control while it reads.
+		/// </summary>
+		private Item ReadItem(XmlReader reader, Item item)
+		{
+			item.af = this;
+			((IXmlSerializable) item).ReadXml(reader);
+			item.af = null;
+			return item;
+		}
+
 
 		internal static void FontToXML(XmlWriter writer, Font font)
 		{
