@@ -584,7 +584,7 @@ namespace Norritia.Flow.Router {
                         dir = MoveDir.West;
                         break;
                     case 2:
-                        if (ptDst.Y>ptOrg.Y) {
+                        if (ptDst.Y<ptOrg.Y) {
                             pt = new PointF(ptOrg.X,rcOrg.Top);
                             dir = MoveDir.North;
                         } else {
@@ -593,7 +593,7 @@ namespace Norritia.Flow.Router {
                         }
                         break;
                     case 3:
-                        if (ptDst.Y>ptOrg.Y) {
+                        if (ptDst.Y<ptOrg.Y) {
                             pt = new PointF(ptOrg.X,rcOrg.Bottom);
                             dir = MoveDir.South;
                         } else {
