@@ -381,7 +381,7 @@ namespace Norritia.Flow.Layout.Tree
 								#region DiffOrgDst
 								// Links between different nodes lose their bend points so they
 								// draw straight between the moved nodes.
-								link.Line.Style = Norritia.Flow.LineStyle.Normal;
+								link.Line.Style = Norritia.Flow.LineStyle.Polyline;
 								if ( link.Points.Count > 2 ) {
 									link.Points.Clear (  );
 								} // if
