@@ -633,7 +633,7 @@ namespace Norritia.Flow
 					item.Draw(grfx);
 			foreach (Item item in selItems)
 				DrawSelection(grfx, item, item == selItems[0]);
-			CoordinatesWorldToDevice(grfx);
+			DrawInteraction(grfx);
 
 			if (!licensed)
 			{
