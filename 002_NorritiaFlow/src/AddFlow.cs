@@ -628,6 +628,7 @@ namespace Norritia.Flow
 				return;
 			Graphics grfx = e.Graphics;
 			CoordinatesDeviceToWorld(grfx);
+			DrawGrid(grfx);
 			foreach (Item item in items)
 				if (!item.hidden)
 					item.Draw(grfx);
