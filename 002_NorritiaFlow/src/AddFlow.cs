@@ -618,8 +618,9 @@ namespace Norritia.Flow
 		}
 
 		/// <summary>
-		/// Draws the items in z-order, then the handles of the selected items, then, unlicensed,
-		/// the watermark. Nothing is drawn between BeginUpdate and EndUpdate.
+		/// Draws the grid, the items in z-order, the handles of the selected items, what the mouse
+		/// is doing, then, unlicensed, the watermark. Nothing is drawn between BeginUpdate and
+		/// EndUpdate.
 		/// </summary>
 		protected override void OnPaint(PaintEventArgs e)
 		{
@@ -628,6 +629,7 @@ namespace Norritia.Flow
 				return;
 			Graphics grfx = e.Graphics;
 			CoordinatesDeviceToWorld(grfx);
+			DrawGrid(grfx);
 			foreach (Item item in items)
 				if (!item.hidden)
 					item.Draw(grfx);
