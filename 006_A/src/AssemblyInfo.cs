@@ -427,7 +427,7 @@ namespace Norritia.Flow.Layout.Symmetric {
 				foreach (Link link in layoutNode.graphNode.OutLinks) {
 					if (link.Logical && link.Dst.Logical) {
 						if (link.Org != link.Dst) {
-							link.Line.Style = LineStyle.Line;
+							link.Line.Style = LineStyle.Polyline;
 							if (link.Points.Count > 2) {
 								link.Points.Clear();
 							}
@@ -710,8 +710,8 @@ namespace Norritia.Flow.Layout.Symmetric {
 
 		private void TranslateGroup() {
 			foreach (A.LayoutNode layoutNode in currentGroup.nodes) {
-				layoutNode.position.X += -bounds.Left + layoutNode.size.Width / 2f + marginSize.Width + groupOffset;
-				layoutNode.position.Y += -bounds.Top + layoutNode.size.Height / 2f + marginSize.Height;
+				layoutNode.position.X += -bounds.Left + marginSize.Width + groupOffset;
+				layoutNode.position.Y += -bounds.Top + marginSize.Height;
 			}
 		}
 
@@ -851,6 +851,18 @@ namespace A {
 				licenseData = StreamBuffers.df(d);
 			}
 		}
+
+		// Stand-in: the hidden strings are not decoded; every one is the empty string.
+		internal static string ch(int index) {
+			return string.Empty;
+		}
+	}
+
+	// Stand-in: the key rule is not in the files, so every key is refused.
+	class LicenseValidator {
+		internal static bool di(string key) {
+			return false;
+		}
 	}
 
 	class NodeGroup {
@@ -890,6 +902,16 @@ namespace A {
 			firstStream = null;
 			secondStream = null;
 			syncRoot = new object();
+		}
+
+		// Stand-in: returns the stream's bytes as they are, undecoded (null when there is no stream).
+		internal static byte[] df(System.IO.Stream stream) {
+			if (stream == null) {
+				return null;
+			}
+			System.IO.MemoryStream buffer = new System.IO.MemoryStream();
+			stream.CopyTo(buffer);
+			return buffer.ToArray();
 		}
 	}
 
