@@ -1,5 +1,10 @@
 using System.Linq;
+using System.Resources;
 using System.Windows.Forms;
+
+// The modal forms are found through Application.OpenForms, which every thread shares, so the
+// tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Norritia.Tests
 {
@@ -27,6 +32,29 @@ namespace Norritia.Tests
 			{
 				timer.Stop();
 				timer.Dispose();
+			}
+		}
+
+		/// <summary>
+		/// Where the About form's texts are hidden (parts 005 and 006), the call that opens it
+		/// ends with MissingManifestResourceException before laying out; the call is made again.
+		/// One call in seven opening it, a single retry would still fail one call in 49, so a
+		/// few are allowed.
+		/// </summary>
+		internal static void RetryWhenTheReminderEndsIt(System.Action layout)
+		{
+			for (int attempt = 1; ; attempt++)
+			{
+				try
+				{
+					CloseFormsDuring(layout);
+					return;
+				}
+				catch (MissingManifestResourceException)
+				{
+					if (attempt == 4)
+						throw;
+				}
 			}
 		}
 	}

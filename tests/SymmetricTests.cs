@@ -11,18 +11,9 @@ namespace Norritia.Tests
 {
 	public class SymmetricTests
 	{
-		// Unlicensed, one call in seven opens the About form, whose hidden texts cannot load: that
-		// call ends with MissingManifestResourceException before laying out, so it is made again.
 		static void Layout(SFlow sf, AddFlow af)
 		{
-			try
-			{
-				Modal.CloseFormsDuring(() => sf.Layout(af));
-			}
-			catch (MissingManifestResourceException)
-			{
-				Modal.CloseFormsDuring(() => sf.Layout(af));
-			}
+			Modal.RetryWhenTheReminderEndsIt(() => sf.Layout(af));
 		}
 
 		// Nodes at the given x, y pairs, each linked to the next one.
