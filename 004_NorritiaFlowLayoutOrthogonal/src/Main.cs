@@ -47,6 +47,13 @@ namespace App
     /// Starts at (0, 0) until a position is assigned.
     /// </summary>
     internal System.Drawing.Point Position = System.Drawing.Point.Empty;
+
+    /// <summary>
+    /// Returns the vertex at the other end of the segment.
+    /// </summary>
+    internal Vertex GetOpposite(Segment segment) {
+      return (segment.Source == this) ? segment.Target : segment.Source;
+    }
   }
 
   internal class ResourceLoader {
@@ -66,6 +73,14 @@ namespace App
           System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(ecn);
         ResourceLoader.ResourceBytes = StreamUtil.cv(ex);
       }
+    }
+
+    /// <summary>
+    /// Stand-in for the lookup of the hidden strings: nothing is decoded, every string is the
+    /// empty string.
+    /// </summary>
+    internal static System.String cd(System.Int32 offset) {
+      return System.String.Empty;
     }
   }
 
@@ -107,6 +122,14 @@ namespace App
     internal System.Collections.ArrayList Gaps = new System.Collections.ArrayList();
     internal bool IsReversed;
     internal System.Int32 SortKey;
+
+    /// <summary>
+    /// Points the segment from source to target.
+    /// </summary>
+    internal void SetEnds(Vertex source, Vertex target) {
+      this.Source = source;
+      this.Target = target;
+    }
   }
 }
 
@@ -183,6 +206,28 @@ namespace App {
     /// </summary>
     private static System.Int32 lowest = System.Int32.MaxValue;
     private static System.Int32 highest = System.Int32.MinValue;
+
+    /// <summary>
+    /// Stand-in for the loader of the hidden resource blob: it returns the stream's bytes as they
+    /// are, undecoded, or null when there is no stream.
+    /// </summary>
+    internal static System.Byte[] cv(System.IO.Stream stream) {
+      if (stream == null)
+        return null;
+      System.IO.MemoryStream bytes = new System.IO.MemoryStream();
+      stream.CopyTo(bytes);
+      return bytes.ToArray();
+    }
+  }
+
+  /// <summary>
+  /// Stand-in for the licence key validator: the key rule is not in the files, so every key is
+  /// refused.
+  /// </summary>
+  internal class g {
+    internal static System.Boolean cy(System.String key) {
+      return false;
+    }
   }
 
   internal partial class AboutForm: System.Windows.Forms.Form {
@@ -317,6 +362,21 @@ namespace App {
         timer.Start();
         this.db.Enabled = false;
       }
+    }
+
+    /// <summary>
+    /// Runs once: the timer stops on the first tick and the close button is enabled.
+    /// </summary>
+    void dc(System.Object sender, System.EventArgs e) {
+      System.Windows.Forms.Timer timer = (System.Windows.Forms.Timer) sender;
+      timer.Stop();
+      timer.Tick -= new System.EventHandler(this.dc);
+      this.db.Enabled = true;
+      this.db.Focus();
+    }
+
+    void dd(System.Object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e) {
+      System.Diagnostics.Process.Start(StringResources.Web);
     }
   }
 }

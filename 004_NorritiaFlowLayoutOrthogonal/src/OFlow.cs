@@ -286,7 +286,7 @@ namespace Norritia.Flow.Layout.Orthogonal
                     Link link = segment.FlowLink;
                     // Restores the link tag that AddSegment saved.
                     link.Tag = segment.Owner;
-                    link.Line.Style = LineStyle.Line;
+                    link.Line.Style = LineStyle.Polyline;
                     if (link.Points.Count > 2)
                     {
                         link.Points.Clear();
