@@ -5,7 +5,7 @@ namespace App.Resources
 	/// <summary>
 	/// Holds data read from an embedded resource of the assembly.
 	/// </summary>
-	internal class EmbeddedResources
+	internal partial class EmbeddedResources
 	{
 		internal static readonly byte[] ShaderData;
 

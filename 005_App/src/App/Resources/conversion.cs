@@ -81,7 +81,7 @@ namespace App.Resources
     /// Process-wide state held in statics; every field is reset in the static constructor, so the
     /// field initializers and that constructor must be kept in agreement.
     /// </summary>
-    internal class SharedState
+    internal partial class SharedState
     {
 
         private static System.IO.MemoryStream primaryStream = null, secondaryStream = null;

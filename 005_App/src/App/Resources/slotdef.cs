@@ -92,6 +92,15 @@ namespace App.Resources
         internal LayoutNode()
         { }
 
+        /// <summary>
+        /// A vertex with one inbound and one outbound link lies in series between its two
+        /// neighbours, so the reduction may remove it.
+        /// </summary>
+        internal bool ej()
+        {
+            return InboundList.Count == 1 && OutboundList.Count == 1;
+        }
+
         public override string ToString()
         {
             // This throws if Node has not been assigned, since it defaults to null.
