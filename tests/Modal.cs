@@ -2,8 +2,9 @@ using System.Linq;
 using System.Resources;
 using System.Windows.Forms;
 
-// The modal forms are found through Application.OpenForms, which every thread shares, so the
-// tests run one at a time.
+// The modal forms are found through Application.OpenForms, which every thread shares, and
+// Windows Forms under Mono does not bear two threads driving controls, so the tests run one at
+// a time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Norritia.Tests
@@ -39,7 +40,7 @@ namespace Norritia.Tests
 		/// Where the About form's texts are hidden (parts 005 and 006), the call that opens it
 		/// ends with MissingManifestResourceException before laying out; the call is made again.
 		/// One call in seven opening it, a single retry would still fail one call in 49, so a
-		/// few are allowed.
+		/// few are allowed. A refusal that ends the same way elsewhere is not retried.
 		/// </summary>
 		internal static void RetryWhenTheReminderEndsIt(System.Action layout)
 		{
@@ -50,10 +51,8 @@ namespace Norritia.Tests
 					CloseFormsDuring(layout);
 					return;
 				}
-				catch (MissingManifestResourceException)
+				catch (MissingManifestResourceException e) when (attempt < 4 && e.StackTrace.Contains("AboutForm"))
 				{
-					if (attempt == 4)
-						throw;
 				}
 			}
 		}
