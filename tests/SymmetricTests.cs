@@ -40,7 +40,8 @@ namespace Norritia.Tests
 		public void RingAndPairAreLaidOutApartWithinTheMargin()
 		{
 			AddFlow af = CoreTests.NewFlow();
-			Node[] ring = Chain(af, 0, 10, 10, 10, 20, 10, 30, 10, 40, 10);
+			// The ring starts as a small pentagon, so that the layout does not depend on chance.
+			Node[] ring = Chain(af, 210, 150, 168, 207, 101, 185, 101, 115, 168, 93);
 			ring[4].OutLinks.Add(ring[0]);
 			Node[] pair = Chain(af, 0, 0, 5, 5);
 			Node p = pair[0], q = pair[1];
@@ -48,6 +49,7 @@ namespace Norritia.Tests
 			free.Logical = false;
 
 			SFlow sf = new SFlow();
+			sf.RandomStart = false;
 			sf.VertexDistance = 100;
 			Layout(sf, af);
 
