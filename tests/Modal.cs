@@ -53,6 +53,9 @@ namespace Norritia.Tests
 				}
 				catch (MissingManifestResourceException e) when (attempt < 4 && e.StackTrace.Contains("AboutForm"))
 				{
+					// The form opens when the clock's ticks are a multiple of seven: the next
+					// call waits for the clock to move on.
+					System.Threading.Thread.Sleep(10);
 				}
 			}
 		}

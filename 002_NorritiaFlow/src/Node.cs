@@ -2587,8 +2587,10 @@ namespace Norritia.Flow
 			aptf[8].X = (r.Left + r.Right) / 2;
 			aptf[8].Y = (r.Top + r.Bottom) / 2;
 
-			// The returned points are in device coordinates.
-			grfx.TransformPoints(CoordinateSpace.Device, CoordinateSpace.World, aptf);
+			// The returned points are in device coordinates (converted by the control, as
+			// libgdiplus has no Graphics.TransformPoints).
+			for (int i = 0; i < aptf.Length; i++)
+				aptf[i] = AddFlow.PointWorldToDevice(grfx, aptf[i]);
 			return aptf;
 		}
 
