@@ -106,6 +106,41 @@ namespace Norritia.Tests
 		}
 
 		[Fact]
+		public void ChildrenFlagsAreUndoneAndRedone()
+		{
+			AddFlow af = NewFlow();
+			Node a = AddNode(af, 10, 10);
+			Node b = AddNode(af, 200, 10);
+			AddNode(af, 20, 20).Parent = a;
+			Link link = a.OutLinks.Add(b);
+			foreach (Item item in new Item[] { a, link })
+			{
+				item.HighlightChildren = false;
+				item.RemoveChildren = false;
+				af.Undo();
+				Assert.False(item.HighlightChildren);
+				Assert.True(item.RemoveChildren);
+				af.Undo();
+				Assert.True(item.HighlightChildren);
+				af.Redo();
+				af.Redo();
+				Assert.False(item.HighlightChildren);
+				Assert.False(item.RemoveChildren);
+			}
+
+			// The node page groups its changes under BeginAction(1001).
+			af.BeginAction(1001);
+			a.HighlightChildren = true;
+			a.RemoveChildren = true;
+			a.Text = "new";
+			af.EndAction();
+			af.Undo();
+			Assert.False(a.HighlightChildren);
+			Assert.False(a.RemoveChildren);
+			Assert.Null(a.Text);
+		}
+
+		[Fact]
 		public void LibraryActionCodesAreRefused()
 		{
 			AddFlow af = NewFlow();

@@ -41,6 +41,12 @@ namespace Norritia.Flow
                 case Action.Hidden:
                     oldValue = this.Item.hidden;
                     break;
+                case Action.HighlightChildren:
+                    oldValue = this.Item.highlightChildren;
+                    break;
+                case Action.RemoveChildren:
+                    oldValue = this.Item.removeChildren;
+                    break;
             }
         }
 
@@ -72,6 +78,15 @@ namespace Norritia.Flow
                     this.Item.hidden = oldValue;
                     // necessaire apres modification de la visibilite
                     item.InvalidateItem();
+                    break;
+                case Action.HighlightChildren:
+                    tmp = this.Item.highlightChildren;
+                    this.Item.highlightChildren = oldValue;
+                    item.InvalidateItem();
+                    break;
+                case Action.RemoveChildren:
+                    tmp = this.Item.removeChildren;
+                    this.Item.removeChildren = oldValue;
                     break;
                 default:
                     tmp = false;
