@@ -185,13 +185,7 @@ namespace Norritia.Flow
 			if (node != null)
 				handles = node.GetHandlePoints(grfx);
 			else if (link.stretchable)
-			{
-				int n = link.line.NewPointsAllowed ? 2 * link.aptf.Length - 1 : link.aptf.Length;
-				handles = new PointF[n];
-				for (int i = 0; i < n; i++)
-					handles[i] = PointWorldToDevice(grfx, link.line.NewPointsAllowed && i % 2 == 1 ?
-						MiddlePoint(link.aptf[i / 2], link.aptf[i / 2 + 1]) : link.aptf[link.line.NewPointsAllowed ? i / 2 : i]);
-			}
+				handles = GetLinkHandlePoints(grfx, link);
 			else
 				handles = new PointF[0];
 			grfx.Dispose();

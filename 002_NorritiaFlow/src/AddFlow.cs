@@ -671,15 +671,7 @@ namespace Norritia.Flow
 						handles.Add(apt[i]);
 			}
 			else
-			{
-				Link link = (Link) item;
-				for (int i = 0; i < link.aptf.Length; i++)
-				{
-					handles.Add(PointWorldToDevice(grfx, link.aptf[i]));
-					if (link.line.NewPointsAllowed && i < link.aptf.Length - 1)
-						handles.Add(PointWorldToDevice(grfx, MiddlePoint(link.aptf[i], link.aptf[i + 1])));
-				}
-			}
+				handles.AddRange(GetLinkHandlePoints(grfx, (Link) item));
 
 			CoordinatesWorldToDevice(grfx);
 			foreach (PointF pt in handles)
@@ -689,6 +681,24 @@ namespace Norritia.Flow
 				grfx.DrawRectangle(Pens.Black, rc);
 			}
 			CoordinatesDeviceToWorld(grfx);
+		}
+
+		/// <summary>
+		/// The handles of a link, in device coordinates: one on each point, followed, where points
+		/// may be added, by one in the middle of the segment that starts there.
+		/// </summary>
+		private static PointF[] GetLinkHandlePoints(Graphics grfx, Link link)
+		{
+			List<PointF> handles = new List<PointF>();
+			for (int i = 0; i < link.aptf.Length; i++)
+			{
+				handles.Add(link.aptf[i]);
+				if (link.line.NewPointsAllowed && i < link.aptf.Length - 1)
+					handles.Add(MiddlePoint(link.aptf[i], link.aptf[i + 1]));
+			}
+			PointF[] apt = handles.ToArray();
+			TransformPoints(grfx, apt, false);
+			return apt;
 		}
 
 		/// <summary>
@@ -938,7 +948,7 @@ namespace Norritia.Flow
 		/// Moves points between world and device coordinates with the world transform of the
 		/// graphics (its page unit is the pixel).
 		/// </summary>
-		private static void TransformPoints(Graphics grfx, PointF[] apt, bool deviceToWorld)
+		internal static void TransformPoints(Graphics grfx, PointF[] apt, bool deviceToWorld)
 		{
 			Matrix matrix = grfx.Transform;
 			matrix.Scale(grfx.PageScale, grfx.PageScale, MatrixOrder.Append);

@@ -2589,8 +2589,7 @@ namespace Norritia.Flow
 
 			// The returned points are in device coordinates (converted by the control, as
 			// libgdiplus has no Graphics.TransformPoints).
-			for (int i = 0; i < aptf.Length; i++)
-				aptf[i] = AddFlow.PointWorldToDevice(grfx, aptf[i]);
+			AddFlow.TransformPoints(grfx, aptf, false);
 			return aptf;
 		}
 

@@ -37,19 +37,9 @@ namespace Norritia.Flow
 			af.UpdateRect();
 		}
 
-		public bool Contains (Node node)
-		{
-			return InnerList.Contains (node);
-		}
-
 		public int IndexOf (Node node)
 		{
 			return InnerList.IndexOf (node);
-		}
-
-		public void CopyTo (Node[] array, int index)
-		{
-			InnerList.CopyTo (array, index);
 		}
 
 		public Node this [int index]
