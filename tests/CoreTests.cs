@@ -224,6 +224,14 @@ namespace Norritia.Tests
 			// The self link stands once in the node's links.
 			Assert.Equal(2, a.Links.Count);
 			Assert.Equal(2, a.OutLinks.Count);
+
+			// Clearing a node's links is one step, and the next change another.
+			a.Links.Clear();
+			a.Text = "after";
+			af.Undo();
+			Assert.Equal(0, a.Links.Count);
+			af.Undo();
+			Assert.Equal(2, a.Links.Count);
 		}
 
 		[Fact]
@@ -241,6 +249,18 @@ namespace Norritia.Tests
 			parent.Remove();
 			keeper.Remove();
 			Assert.Equal(new[] { kept }, af.Nodes.Cast<Node>());
+
+			// A link removed with its label comes back with it, after a redo too.
+			Link link = kept.OutLinks.Add(AddNode(af, 300, 200));
+			label = AddNode(af, 300, 100);
+			label.Parent = link;
+			link.Remove();
+			af.Undo();
+			af.Redo();
+			af.Undo();
+			Assert.Same(link, label.Parent);
+			Assert.True(link.Children.Contains(label));
+			Assert.Contains(label, af.Nodes.Cast<Node>());
 		}
 	}
 }

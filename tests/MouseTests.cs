@@ -54,6 +54,13 @@ namespace Norritia.Tests
 			Click(af, 300, 250);
 			Assert.False(link.Selected);
 			Assert.Equal(4, changes);
+
+			// A node selected before it joins the diagram is in the selection that a click clears.
+			Node c = new Node(300, 10, 60, 40, null, af.DefNode);
+			c.Selected = true;
+			af.Nodes.Add(c);
+			Click(af, 300, 250);
+			Assert.False(c.Selected);
 		}
 
 		[Fact]
@@ -133,6 +140,15 @@ namespace Norritia.Tests
 			Assert.Equal(1, c.Links.Count);
 			af.Undo();
 			Assert.Same(b, link.Dst);
+
+			// The end of an orthogonal link dragged below and left of its node: the route stays
+			// horizontal and vertical, from the origin's bottom to the destination's left side.
+			link.Selected = false;
+			Link hv = a.OutLinks.Add(c);
+			hv.Line = new Line(LineStyle.VHV, true, false);
+			hv.Selected = true;
+			Drag(af, 230, 200, 150, 280);
+			Assert.Equal(new[] { new PointF(40, 50), new PointF(40, 280), new PointF(150, 280), new PointF(150, 220), new PointF(200, 220) }, hv.Points.Cast<PointF>());
 		}
 
 		[Fact]

@@ -416,6 +416,8 @@ namespace Norritia.Flow
 			node.af = this;
 			nodes.AddInt(node);
 			items.Add(node);
+			if (node.selected)
+				selItems.Add(node);
 			// A label removed with its parent goes back into the parent's children.
 			if (node.parent != null && !node.parent.children.Contains(node))
 				node.parent.children.Add(node);
@@ -449,8 +451,6 @@ namespace Norritia.Flow
 
 			if (node.isEditing)
 				StopEdition(node, false);
-			foreach (Link link in node.aLinks)
-				link.flag = false;
 			node.DeleteLinks(Node.LinksCollection.Type.InOut);
 			if (node.removeChildren)
 				for (int i = node.children.Count - 1; i >= 0; i--)
@@ -507,6 +507,8 @@ namespace Norritia.Flow
 			if (link.line.HVStyle)
 				link.ChangeLineStyle();
 			AddLinkToGraph(link);
+			if (link.selected)
+				selItems.Add(link);
 			link.CalcRect();
 			if (UndoAllowed)
 				undo.SubmitTask(new AddLinkTask(link));
@@ -1128,16 +1130,10 @@ namespace Norritia.Flow
 				switch (reader.Name)
 				{
 					case "DefaultNode":
-						if (reader.IsEmptyElement)
-							reader.Read();
-						else
-							defnode.ReadXml(reader);
+						defnode.ReadXml(reader);
 						break;
 					case "DefaultLink":
-						if (reader.IsEmptyElement)
-							reader.Read();
-						else
-							deflink.ReadXml(reader);
+						deflink.ReadXml(reader);
 						break;
 					case "Node":
 						BeforeReadXMLNodeEventArgs en = new BeforeReadXMLNodeEventArgs(reader.GetAttribute("Custom"), defnode);

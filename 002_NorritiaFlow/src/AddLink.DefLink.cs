@@ -362,7 +362,13 @@ namespace Norritia.Flow {
         /// </remarks>
         public void ReadXml(XmlReader reader) {
             // Consumes the DefaultLink start tag; the loop then runs while the reader sits on a
-            // child element, and ends at the closing tag.
+            // child element, and ends at the closing tag. An instance with every value at its
+            // default is written as an empty element, which is read past, leaving the reader on
+            // the next sibling.
+            if (reader.IsEmptyElement) {
+                reader.Read();
+                return;
+            }
             reader.ReadStartElement();
             // The loop relies on every branch leaving the reader on the next sibling or on the end
             // tag. A whitespace or text node between elements also stops the loop early, so the

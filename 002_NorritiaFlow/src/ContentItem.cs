@@ -377,9 +377,11 @@ namespace Norritia.Flow
                     if ((cdf & ContentItemDrawFlags.Fill) != ContentItemDrawFlags.Fill)
                     {
                         GraphicsState gs = aGraphics.Save();
-                        aGraphics.SetClip(new Region(p), CombineMode.Exclude);
+                        Region r = new Region(p);
+                        aGraphics.SetClip(r, CombineMode.Exclude);
                         DrawShadow(aGraphics, p, true, 0f, ShadowStyle, ShadowColor, ShadowSize);
                         aGraphics.Restore(gs);
+                        r.Dispose();
                     }
                     else
                         DrawShadow(aGraphics, p, true, 0f, ShadowStyle, ShadowColor, ShadowSize);
@@ -387,12 +389,12 @@ namespace Norritia.Flow
             }
 
             bool enabled = AddFlow.AreItemsEnabled(this);
-            // Enabled items get their colors with alpha 160, which makes them partly transparent.
-            // Items that are not enabled keep their colors exactly as set.
+            // Items that are not enabled get their colors with alpha 160, which makes them partly
+            // transparent. Enabled items keep their colors exactly as set.
             int alpha = 160;
-            Color c1 = (enabled ? Color.FromArgb(alpha, FillColor) : FillColor);
-            Color c2 = (enabled ? Color.FromArgb(alpha, GradientColor) : GradientColor);
-            Color c3 = (enabled ? Color.FromArgb(alpha, DrawColor) : DrawColor);
+            Color c1 = (enabled ? FillColor : Color.FromArgb(alpha, FillColor));
+            Color c2 = (enabled ? GradientColor : Color.FromArgb(alpha, GradientColor));
+            Color c3 = (enabled ? DrawColor : Color.FromArgb(alpha, DrawColor));
 
             if ((cdf & ContentItemDrawFlags.Fill) == ContentItemDrawFlags.Fill)
             {
@@ -402,13 +404,18 @@ namespace Norritia.Flow
                     // gradient is skipped when Bounds is empty, because LinearGradientBrush cannot
                     // be built on a zero-sized rectangle.
                     if (c1 == c2)
-                        aGraphics.FillPath(new SolidBrush(c1), p);
+                    {
+                        Brush b = new SolidBrush(c1);
+                        aGraphics.FillPath(b, p);
+                        b.Dispose();
+                    }
                     else
                     {
                         if (!Bounds.IsEmpty)
                         {
-                            Brush b = new LinearGradientBrush((RectangleF)Bounds, FillColor, c2, GradientMode);
+                            Brush b = new LinearGradientBrush((RectangleF)Bounds, c1, c2, GradientMode);
                             aGraphics.FillPath(b, p);
+                            b.Dispose();
                         }
                     }
                 }
@@ -425,6 +432,7 @@ namespace Norritia.Flow
                     pp.Width = t;
                     pp.DashStyle = DashStyle;
                     aGraphics.DrawPath(pp, p);
+                    pp.Dispose();
                 }
             }
 
@@ -481,8 +489,11 @@ namespace Norritia.Flow
                 RectangleF rr = GetTextRectangle(aGraphics, r, Text);
                 StringFormat sf = GetTextStringFormat(TextPosition);
                 
-                aGraphics.DrawString(Text, Font, new SolidBrush(TextColor), rr, sf);
+                Brush b = new SolidBrush(TextColor);
+                aGraphics.DrawString(Text, Font, b, rr, sf);
                 aGraphics.Restore(gs);
+                b.Dispose();
+                sf.Dispose();
             }
         }
 
@@ -695,6 +706,7 @@ namespace Norritia.Flow
                     GraphicsPath p = GetTransformedPath(aBounds);
                     if (p.IsVisible(aPoint))
                         b = true;
+                    p.Dispose();
                 }
             }
             return b;

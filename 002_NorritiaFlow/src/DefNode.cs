@@ -306,7 +306,13 @@ namespace Norritia.Flow
 		{
 			// WriteXml omits every element whose value equals the default, so a missing element
 			// leaves that field as it already was. Load into a fresh or reset instance to get
-			// exactly the saved state.
+			// exactly the saved state. An instance with every value at its default is written as an
+			// empty element, which is read past, leaving the reader on the next sibling.
+			if (reader.IsEmptyElement)
+			{
+				reader.Read();
+				return;
+			}
 			reader.ReadStartElement();
 			// Elements may come in any order because each one is matched by name. The loop ends at
 			// the first node that is not an element, which is normally the closing DefaultNode

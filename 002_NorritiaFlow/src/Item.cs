@@ -221,8 +221,11 @@ namespace Norritia.Flow
 				if (selected != value)
 				{
 					// The flag is set before the selection list changes, so handlers and repaints
-					// triggered below already see the new state.
+					// triggered below already see the new state. A detached item only stores it,
+					// and joins the selection when it is added to a control.
 					selected = value;
+					if (!Existing)
+						return;
 					if (selected)
 						af.selItems.Add(this);
 					else

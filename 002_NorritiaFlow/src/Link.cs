@@ -1646,6 +1646,7 @@ namespace Norritia.Flow
 					pen.EndCap = LineCap.Flat ;
 					pen.StartCap = LineCap.Flat ;
 				}
+				path.Dispose() ;
 			}
 
 			if (drawContents && !(line.doubleLine))
@@ -1680,7 +1681,8 @@ namespace Norritia.Flow
 						if (shadow.style != ShadowStyle.None)
 							shadow.Draw (grfx, path, arrowDst.Filled, drawWidth);
 						Color c = (arrowDst.Filled)	? drawColor: af.BackColor ;
-						grfx.FillPath(new SolidBrush(c), path) ;
+						using (Brush brush = new SolidBrush(c))
+							grfx.FillPath(brush, path) ;
 						grfx.DrawPath(pen, path) ;
 					}
 					
@@ -1705,7 +1707,8 @@ namespace Norritia.Flow
 						if (shadow.style != ShadowStyle.None)
 							shadow.Draw (grfx, path, arrowOrg.Filled, drawWidth);
 						Color c = (arrowOrg.Filled) ? drawColor: af.BackColor ;
-						grfx.FillPath(new SolidBrush(c), path) ;
+						using (Brush brush = new SolidBrush(c))
+							grfx.FillPath(brush, path) ;
 						grfx.DrawPath(pen, path) ;
 					}
 					
@@ -1723,7 +1726,8 @@ namespace Norritia.Flow
 								if (shadow.style != ShadowStyle.None)
 									shadow.Draw (grfx, path, arrowMid.Filled, drawWidth);
 								Color c = (arrowMid.Filled) ? drawColor: af.BackColor ;
-								grfx.FillPath(new SolidBrush(c), path) ;
+								using (Brush brush = new SolidBrush(c))
+									grfx.FillPath(brush, path) ;
 								grfx.DrawPath(pen, path) ;
 							}
 				}
@@ -1753,13 +1757,15 @@ namespace Norritia.Flow
 					{
 						pt = new PointF(- sz.Width / 2, - sz.Height / 2) ;
 						RectangleF rc = new RectangleF(pt, sz) ;
-						grfx.FillRectangle(new SolidBrush(af.BackColor), rc) ;
+						using (Brush brush = new SolidBrush(af.BackColor))
+							grfx.FillRectangle(brush, rc) ;
 					}
 					else
 					{
 						pt = new PointF (- sz.Width / 2, 0) ;
 					}
 					grfx.DrawString(sText, font, br, pt) ;
+					br.Dispose() ;
 				}
 				finally
 				{
@@ -1767,6 +1773,7 @@ namespace Norritia.Flow
 					grfx.Restore(state);
 				}
 			}
+			pen.Dispose() ;
 		}
 
 		internal override void Draw (Graphics grfx)
@@ -3992,7 +3999,7 @@ namespace Norritia.Flow
 									n = 6 ;
 									break ;
 								case StretchDir.South :
-									n = 7 ;
+									n = 5 ;
 									break ;
 								case StretchDir.West :
 									n = 6 ;
@@ -4084,29 +4091,29 @@ namespace Norritia.Flow
 				}
 			}
 			// The new style comes from the point count and whether the first segment is
-			// horizontal.
+			// vertical.
 			switch (n)
 			{
 				case 3 :
-					line.style = aptfLocal[0].Y == aptfLocal[1].Y ? LineStyle.VHV : LineStyle.HVH;
+					line.style = aptfLocal[0].X == aptfLocal[1].X ? LineStyle.VHV : LineStyle.HVH;
 					break ;
 				case 4 :
-					line.style = aptfLocal[0].Y == aptfLocal[1].Y ? LineStyle.VHVH : LineStyle.HVHV;
+					line.style = aptfLocal[0].X == aptfLocal[1].X ? LineStyle.VHVH : LineStyle.HVHV;
 					break ;
 				case 5 :
-					line.style = aptfLocal[0].Y == aptfLocal[1].Y ? LineStyle.VHVHV : LineStyle.HVHVH;
+					line.style = aptfLocal[0].X == aptfLocal[1].X ? LineStyle.VHVHV : LineStyle.HVHVH;
 					break ;
 				case 6 :
-					line.style = aptfLocal[0].Y == aptfLocal[1].Y ? LineStyle.VHVHVH : LineStyle.HVHVHV;
+					line.style = aptfLocal[0].X == aptfLocal[1].X ? LineStyle.VHVHVH : LineStyle.HVHVHV;
 					break ;
 				case 7 :
-					line.style = aptfLocal[0].Y == aptfLocal[1].Y ? LineStyle.VHVHVHV : LineStyle.HVHVHVH;
+					line.style = aptfLocal[0].X == aptfLocal[1].X ? LineStyle.VHVHVHV : LineStyle.HVHVHVH;
 					break ;
 				case 8 :
-					line.style = aptfLocal[0].Y == aptfLocal[1].Y ? LineStyle.VHVHVHVH : LineStyle.HVHVHVHV;
+					line.style = aptfLocal[0].X == aptfLocal[1].X ? LineStyle.VHVHVHVH : LineStyle.HVHVHVHV;
 					break ;
 				default :
-					line.style = aptfLocal[0].Y == aptfLocal[1].Y ? LineStyle.VHVHVHVHV : LineStyle.HVHVHVHVH;
+					line.style = aptfLocal[0].X == aptfLocal[1].X ? LineStyle.VHVHVHVHV : LineStyle.HVHVHVHVH;
 					break ;
 			}
 			

@@ -2050,7 +2050,8 @@ namespace Norritia.Flow
 						{
 							if (!gradient)
 							{
-								grfx.FillPath(new SolidBrush(fillColor), gpath);
+								using (Brush brush = new SolidBrush(fillColor))
+									grfx.FillPath(brush, gpath);
 							}
 							else
 							{
@@ -2058,6 +2059,7 @@ namespace Norritia.Flow
 								{
 									LinearGradientBrush lgb = new LinearGradientBrush(rect, fillColor, gradientColor, gradientMode);
 									grfx.FillPath(lgb, gpath);
+									lgb.Dispose();
 								}
 							}
 						}
@@ -2110,6 +2112,7 @@ namespace Norritia.Flow
 							grfx.DrawPath(pen, gpath);
 							break;
 					}
+					pen.Dispose();
 				}
 			}
 
@@ -2419,6 +2422,9 @@ namespace Norritia.Flow
 				af.undo.BeginActionInternal(Action.ClearNodes);
 			}
 
+			// A reflexive link keeps the flag of an earlier walk, so the flags are cleared first.
+			foreach (Link link in aLinks)
+				link.flag = false;
 			// The walk runs backward because entries may leave aLinks as links are removed. Going
 			// from the end keeps the indexes still to be visited valid.
 			for (int i = aLinks.Count - 1; i >= 0; i--)

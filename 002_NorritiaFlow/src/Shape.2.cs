@@ -370,8 +370,11 @@ switch (style)
                     case ShapeStyle.PunchedTape:
                     {
                         GraphicsPath   pathTmp = (GraphicsPath) path.Clone();
-                        pathTmp.Flatten(new Matrix(), 0.05f);
+                        Matrix mxTmp = new Matrix();
+                        pathTmp.Flatten(mxTmp, 0.05f);
                         rect = pathTmp.GetBounds();
+                        mxTmp.Dispose();
+                        pathTmp.Dispose();
                         break;
                     }
                     default:
@@ -415,6 +418,7 @@ switch (style)
                 mx.Scale(rc.Width, rc.Height);
                 path.Transform(mx);
             }
+            mx.Dispose();
 
             return path;
         }
@@ -446,6 +450,7 @@ switch (style)
                     // now test with graphics path
                     if (path.IsVisible(pt))
                         belong = true;
+                    path.Dispose();
                 }
             }
             return belong;

@@ -310,9 +310,10 @@ namespace Norritia.Flow
 			link.InvalidateItem();
 			af.RemoveLinkFromGraph(link);
 			af.UpdateRect();
-			// After removal, each captured child node is given the link as its parent again.
+			// After removal, each captured child node keeps the link as its parent, so undoing
+			// the removal of the children puts them back under it.
 			foreach (Node node in children)
-				node.SetParentInt((Item) link);
+				node.parent = link;
 			if(!af.interactiveEventsOnly)
 				af.FireAfterRemoveLink(link);
 		}

@@ -38,6 +38,7 @@ namespace Norritia.Flow
 		{
 			AboutDialogBox about = new AboutDialogBox(af);
 			about.ShowDialog();
+			about.Dispose();
 		}
 
 		public override void Initialize(System.ComponentModel.IComponent component)
@@ -1041,16 +1042,18 @@ namespace Norritia.Flow
       /// <summary>
       /// Downloads and decodes the picture synchronously, so the calling thread waits for the whole
       /// response. Any failure from WebRequest.Create, GetResponse or Image.FromStream is not
-      /// caught here and reaches the caller of the constructor or the Url setter.
+      /// caught here and reaches the caller of the constructor or the Url setter. The picture is
+      /// decoded from a copy in memory, which stays open with the image, as GDI+ needs; the
+      /// response is closed once it is read.
       /// </summary>
       private System.Drawing.Image GetImage(string url)
       {
          
          System.Net.WebRequest webreq = System.Net.WebRequest.Create(url);
-         System.Net.WebResponse webres = webreq.GetResponse();
-         System.IO.Stream strm = webres.GetResponseStream();
+         System.IO.MemoryStream strm = new System.IO.MemoryStream();
+         using(System.Net.WebResponse webres = webreq.GetResponse())
+            webres.GetResponseStream().CopyTo(strm);
          System.Drawing.Image img = System.Drawing.Image.FromStream(strm);
-         strm.Close();
          return (img);
       }
      }
