@@ -101,11 +101,14 @@ namespace Norritia.Tests
 			AddFlow af = CoreTests.NewFlow();
 			Node a = CoreTests.AddNode(af, 10, 10), b = CoreTests.AddNode(af, 10, 100);
 			Node c = CoreTests.AddNode(af, 10, 200), d = CoreTests.AddNode(af, 10, 300);
+			Node e = CoreTests.AddNode(af, 10, 400);
 			a.OutLinks.Add(b);
 			c.OutLinks.Add(d);
 			Layout(new SPFlow(), af);
 			Assert.Equal(new PointF(a.Rect.Right + 40, a.Rect.Top), c.Rect.Location);
 			Assert.Equal(c.Rect.Location + new SizeF(0, 80), d.Rect.Location);
+			// A node without links is a series of its own.
+			Assert.Equal(new PointF(c.Rect.Right + 40, c.Rect.Top), e.Rect.Location);
 		}
 
 		[Fact]

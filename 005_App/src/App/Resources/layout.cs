@@ -63,6 +63,9 @@ namespace App.Resources
         /// </summary>
         internal void dh()
         {
+            // A lone vertex makes no path: there is nothing to place.
+            if (Path == null)
+                return;
             Path.Measure();
             Path.Bounds.Location = PointF.Empty;
             Path.Center(Path.Source, 0);

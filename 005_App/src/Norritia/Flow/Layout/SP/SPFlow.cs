@@ -430,11 +430,18 @@ namespace Norritia.Flow.Layout.SP
 		}
 
 		/// <summary>
-		/// Returns true once the series has been reduced to a two-vertex graph, and false if a pass
-		/// removes nothing or the vertices run out.
+		/// Returns true once the series has been reduced to a two-vertex graph, or is a lone vertex,
+		/// and false if a pass removes nothing or the vertices run out.
 		/// </summary>
 		private bool ReduceSeries()
 		{
+			// A lone vertex is a series of its own, one vertex in size.
+			if(vertices.Count==1)
+			{
+				((LayoutNode)vertices[0]).NodeSize=vertexSte;
+				return true;
+			}
+
 			// Adds links constraint.
 			foreach(LayoutNode node in vertices)
 				foreach(LayoutLink link in node.OutboundList)
