@@ -88,15 +88,20 @@ namespace Norritia.Tests
 			Assert.Equal(new[] { 0, 1, 2 }, iterations);
 		}
 
-		[Fact]
-		public void WithoutRandomStartALineStaysALine()
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void WithoutRandomStartALineStaysALine(bool animation)
 		{
 			AddFlow af = CoreTests.NewFlow();
+			// A pair, laid out first as a group of its own, pulls nothing of the line aside.
+			Chain(af, 0, 300, 50, 300);
 			Node[] line = Chain(af, 0, 100, 50, 100, 100, 100);
 			Node a = line[0], b = line[1], c = line[2];
 			SFlow sf = new SFlow();
 			sf.VertexDistance = 100;
 			sf.RandomStart = false;
+			sf.Animation = animation;
 
 			Layout(sf, af);
 

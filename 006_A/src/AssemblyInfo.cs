@@ -523,8 +523,6 @@ namespace Norritia.Flow.Layout.Symmetric {
 
 			squaredDistance = vertexDistance * vertexDistance;
 			addFlow = addflow;
-			totalEnergy = 0f;
-			positionSum = PointF.Empty;
 			displacementSpeed = DefaultDisplacementSpeed;
 			accelerationFactor = DefaultAcceleration;
 			rotationFactor = DefaultRotation;
@@ -561,6 +559,8 @@ namespace Norritia.Flow.Layout.Symmetric {
 		private void InitGroup() {
 			energyThreshold = energyFactor * energyFactor * squaredDistance * groupSize;
 			maxIterations = System.Math.Min(IterationFactor * groupSize * groupSize, MaxIterationCount);
+			totalEnergy = 0f;
+			positionSum = PointF.Empty;
 			foreach (A.LayoutNode layoutNode in currentGroup.nodes) {
 				layoutNode.mass = 1f + layoutNode.linkCount / 3f;
 				layoutNode.speed = initialDisplacement;
@@ -713,6 +713,8 @@ namespace Norritia.Flow.Layout.Symmetric {
 				layoutNode.position.X += -bounds.Left + marginSize.Width + groupOffset;
 				layoutNode.position.Y += -bounds.Top + marginSize.Height;
 			}
+			positionSum.X += (-bounds.Left + marginSize.Width + groupOffset) * groupSize;
+			positionSum.Y += (-bounds.Top + marginSize.Height) * groupSize;
 		}
 
 		private void Animate() {
