@@ -33,6 +33,7 @@ namespace Norritia.DlgFlow
 			nodepropertypage.Node = node;
 			nodepropertypage.AddFlow = addflow;
 			nodepropertypage.ShowDialog();
+			nodepropertypage.Dispose();
 			addflow.EndAction();
 		}
 
@@ -44,6 +45,7 @@ namespace Norritia.DlgFlow
 			linkpropertypage.Link = link;
 			linkpropertypage.AddFlow = addflow;
 			linkpropertypage.ShowDialog();
+			linkpropertypage.Dispose();
 			addflow.EndAction();
 		}
 
@@ -54,6 +56,7 @@ namespace Norritia.DlgFlow
 			GridPropertyPage gridpropertypage = new GridPropertyPage();
 			gridpropertypage.AddFlow = addflow;
 			gridpropertypage.ShowDialog();
+			gridpropertypage.Dispose();
 		}
 
 		public void AddFlowPropertyPage(AddFlow addflow)
@@ -61,6 +64,7 @@ namespace Norritia.DlgFlow
 			AddFlowPropertyPage addflowpropertypage = new AddFlowPropertyPage();
 			addflowpropertypage.AddFlow = addflow;
 			addflowpropertypage.ShowDialog();
+			addflowpropertypage.Dispose();
 		}
 	}
 }

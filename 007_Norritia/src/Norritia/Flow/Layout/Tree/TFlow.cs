@@ -394,8 +394,9 @@ namespace Norritia.Flow.Layout.Tree
 								// the loop keeps its shape.
 								float dx = vertex.node.Location.X - vertex.OriginalLocation.X;
 								float dy = vertex.node.Location.Y - vertex.OriginalLocation.Y;
-								// End points are moved only when the link does not adjust them
-								// itself.
+								// End points are moved only when AdjustOrg or AdjustDst holds
+								// them where they are; otherwise the link puts them back on its
+								// node itself.
 								if ( link.AdjustOrg ) {
 									PointF first = link.Points[0];
 									PointF moved = new PointF ( first.X + dx, link.Points[0].Y + dy );
