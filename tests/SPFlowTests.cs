@@ -81,11 +81,14 @@ namespace Norritia.Tests
 
 			// A visibility drawing stretches source and sink across the columns of their links,
 			// which run straight between the facing sides (here, West, from left to right).
+			// A node without links, which has no columns, keeps the size of one vertex.
+			Node lone = CoreTests.AddNode(af, 300, 200);
 			sp.DrawingStyle = DrawingStyle.VisibilityDrawing;
 			sp.Orientation = Orientation.West;
 			Layout(sp, af);
 			Assert.Equal(new SizeF(20, 140), n[0].Rect.Size);
 			Assert.Equal(new SizeF(20, 20), n[1].Rect.Size);
+			Assert.Equal(new SizeF(20, 20), lone.Rect.Size);
 			foreach (Link link in af.Items.OfType<Link>())
 			{
 				PointF[] points = Points(link);
