@@ -79,10 +79,10 @@ namespace Norritia.Tests
 			Assert.Equal(new PointF(60, 100), Center(n[2]) - new SizeF(Center(n[0])));
 			Assert.All(af.Items.OfType<Link>(), link => Assert.Equal(2, link.Points.Count));
 
-			// A visibility drawing stretches source and sink across the columns of their links,
-			// which run straight between the facing sides (here, West, from left to right).
 			// A node without links, which has no columns, keeps the size of one vertex.
 			Node lone = CoreTests.AddNode(af, 300, 200);
+			// A visibility drawing stretches source and sink across the columns of their links,
+			// which run straight between the facing sides (here, West, from left to right).
 			sp.DrawingStyle = DrawingStyle.VisibilityDrawing;
 			sp.Orientation = Orientation.West;
 			Layout(sp, af);
